@@ -1,0 +1,29 @@
+namespace telraRa.Web.FrmtelraRa_cysalinMemo
+{
+    public partial class Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.Panel pnlSearch;
+
+        protected global::System.Web.UI.WebControls.TextBox qrytsbAliasNo;
+
+        protected global::System.Web.UI.WebControls.DropDownList qrytsbType;
+
+        protected global::System.Web.UI.WebControls.TextBox qrytsbMemoName;
+
+        protected global::System.Web.UI.WebControls.Button btnSearch;
+
+        protected global::System.Web.UI.WebControls.Button btnSearchClear;
+
+        protected global::System.Web.UI.WebControls.Button btnImport;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdfMenuID;
+
+        protected global::System.Web.UI.HtmlControls.HtmlInputHidden hdfType;
+
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+
+        protected global::System.Web.UI.WebControls.Panel divPagination;
+    }
+}

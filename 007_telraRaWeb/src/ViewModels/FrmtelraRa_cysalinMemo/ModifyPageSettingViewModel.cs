@@ -1,0 +1,15 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+using Core.ViewModels;
+
+namespace telraRa.Web.ViewModels.FrmtelraRa_cysalinMemo
+{
+    [Serializable]
+    public class ModifyPageSettingViewModel
+    {
+        public ModifyPageSettingViewModel()
+        {
+        }
+    }
+}
