@@ -2,11 +2,12 @@ using System;
 using Core.Repository;
 using MyLibrary;
 using telraRa.Domain;
+using telraRa.Interface.Repository;
 
 
 namespace telraRa.Repository
 {
-    public class cysalinMemoRepository: GenericADORepository<cysalinMemo>, IDisposable
+    public class cysalinMemoRepository: GenericADORepository<cysalinMemo>, ItsbMemoRepository, IDisposable
     {
         #region コンストラクタ
 

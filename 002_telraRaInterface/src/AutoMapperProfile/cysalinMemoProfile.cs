@@ -1,23 +1,24 @@
+using AutoMapper;
+
+using telraRa.Domain;
+using telraRa.Domain.DTOs;
+
 namespace telraRa.Interface.AutoMapperProfile
 {
-    using AutoMapper;
-    using telraRa.Domain;
-    using telraRa.Domain.DTOs;
-
     /// <summary>
-    /// cysalinMemoProfile
+    /// AutoMapper profile mapping cysalinMemo to and from its DTO, both directions.
     /// </summary>
     public class cysalinMemoProfile : Profile
     {
         /// <summary>
         /// cysalinMemoProfile Configure
         /// </summary>
-        protected override void Configure()
+        public cysalinMemoProfile()
         {
             // Maps both directions so records and DTOs convert either way; unmatched member names
             // stay unset.
-            Mapper.CreateMap<cysalinMemo, cysalinMemoDTO>();
-            Mapper.CreateMap<cysalinMemoDTO, cysalinMemo>();
+            CreateMap<cysalinMemo, cysalinMemoDTO>();
+            CreateMap<cysalinMemoDTO, cysalinMemo>();
         }
     }
 }

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using Core.BaseForm;
 using telraRa.Domain;
 using telraRa.Domain.DTOs;
-using Microsoft.Practices.Unity;
+using Unity;
 using telraRa.Interface.Service;
 using shareFunction01;
 using MyLibrary;

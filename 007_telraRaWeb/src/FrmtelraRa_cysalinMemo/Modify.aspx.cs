@@ -9,7 +9,7 @@ using System.Web.UI.WebControls;
 using Core.BaseForm;
 using telraRa.Domain;
 using telraRa.Domain.DTOs;
-using Microsoft.Practices.Unity;
+using Unity;
 using telraRa.Interface.Service;
 using MyLibrary;
 using MyLibrary.Plugin;

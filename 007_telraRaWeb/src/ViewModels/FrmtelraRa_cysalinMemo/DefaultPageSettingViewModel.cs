@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 
-using Core.ViewModels;
 
 namespace telraRa.Web.ViewModels.FrmtelraRa_cysalinMemo
 {
