@@ -101,9 +101,9 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                 string sType = Request.QueryString["type"];
                 if (!string.IsNullOrWhiteSpace(sType))
                 {
-                    qrytsbType.SelectedValue = sType;
+                    qrycysalinType.SelectedValue = sType;
                     hdfType.Value = sType;//隱藏欄位，存表頭來源
-                    qrytsbType.Enabled = false;//後續把其他功能畫面的狀況區分開
+                    qrycysalinType.Enabled = false;//後續把其他功能畫面的狀況區分開
                 }
 
                 if (Request.Url.Query.IndexOf("selectedIndex") > -1 | Request.Url.Query.IndexOf("WIN") > -1 | Request.Url.Query.ToLower().IndexOf("pageindex") > -1)
@@ -252,8 +252,8 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
         #region 自行額外增加的功能
         protected void btnSearchClear_Click(object sender, EventArgs e)
         {
-            qrytsbMemoName.Text = "";
-            qrytsbAliasNo.Text = "";
+            qrycysalinMemoName.Text = "";
+            qrycysalinAliasNo.Text = "";
         }
         protected void btnImport_Click(object sender, EventArgs e)
         {

@@ -6,11 +6,11 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
 
         protected global::System.Web.UI.WebControls.Panel pnlSearch;
 
-        protected global::System.Web.UI.WebControls.TextBox qrytsbAliasNo;
+        protected global::System.Web.UI.WebControls.TextBox qrycysalinAliasNo;
 
-        protected global::System.Web.UI.WebControls.DropDownList qrytsbType;
+        protected global::System.Web.UI.WebControls.DropDownList qrycysalinType;
 
-        protected global::System.Web.UI.WebControls.TextBox qrytsbMemoName;
+        protected global::System.Web.UI.WebControls.TextBox qrycysalinMemoName;
 
         protected global::System.Web.UI.WebControls.Button btnSearch;
 
