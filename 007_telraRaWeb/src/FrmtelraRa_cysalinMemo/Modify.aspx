@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="telraRa.Web.FrmtelraRa_cysalinMemo.Modify" %>
 <!DOCTYPE html>
 <html>
-<head runat="server"><title>備註</title></head>
+<head runat="server"><meta charset="utf-8" /><title>備註</title></head>
 <body>
 <form id="form1" runat="server">
 <asp:FormView ID="FormView1" runat="server" OnDataBound="FormView1_DataBound">
