@@ -102,6 +102,7 @@ namespace telraRa.Tests
     public class PageTests : IClassFixture<App>
     {
         private const int Year = 2026; // Web.config's default_Year
+        private const string NewUrl = "Modify.aspx?formStatus=NewData&PageMod=2&type=";
         private readonly App _app;
         private readonly Browser _browser;
 
@@ -153,9 +154,9 @@ namespace telraRa.Tests
         {
             Seed(Year + 1, "明年");
             int vNext = Memos(Year).Select(m => m.cysalinMemoNo).DefaultIfEmpty().Max() + 1;
-            string vPage = _browser.Get("Modify.aspx?formStatus=NewData&PageMod=2&type=");
+            string vPage = _browser.Get(NewUrl);
             Assert.Contains(">" + vNext + "</span>", vPage);
-            vPage = Save(vPage, "NewData", vNext.ToString(), "新增的備註");
+            vPage = Save(vPage, NewUrl, vNext.ToString(), "新增的備註");
             Assert.Contains("資料更新成功", vPage);
             cysalinMemo vMemo = Memo(Year, vNext);
             Assert.Equal(new[] { "註" + vNext.ToString("000"), "新增的備註", "1" }, new[] { vMemo.cysalinAliasNo, vMemo.cysalinMemoName, vMemo.cysalinKind });
@@ -165,12 +166,12 @@ namespace telraRa.Tests
         public void SaveRefusesDuplicatesAndEmptyNames()
         {
             cysalinMemo vMemo = Seed(Year, "重複");
-            string vPage = _browser.Get("Modify.aspx?formStatus=NewData&PageMod=2&type=");
+            string vPage = _browser.Get(NewUrl);
             int vCount = Memos(Year).Count;
-            Assert.Contains("此備註號碼已存在", Save(vPage, "NewData", vMemo.cysalinAliasNo.Substring(1), "別的"));
-            Assert.Contains("此備註內容已存在", Save(vPage, "NewData", "999", "重複"));
-            Assert.Contains("請填寫備註內容", Save(vPage, "NewData", "999", " "));
-            Assert.Contains("請填寫備註內容", Save(vPage, "NewData", "999", "說明："));
+            Assert.Contains("此備註號碼已存在", Save(vPage, NewUrl, vMemo.cysalinAliasNo.Substring(1), "別的"));
+            Assert.Contains("此備註內容已存在", Save(vPage, NewUrl, "999", "重複"));
+            Assert.Contains("請填寫備註內容", Save(vPage, NewUrl, "999", " "));
+            Assert.Contains("請填寫備註內容", Save(vPage, NewUrl, "999", "說明："));
             Assert.Equal(vCount, Memos(Year).Count);
         }
 
@@ -218,10 +219,9 @@ namespace telraRa.Tests
             Assert.Equal("2", Memo(Year, vNo).cysalinKind);
         }
 
-        private string Save(string pPage, string pUrlOrStatus, string pAliasNo, string pName)
+        private string Save(string pPage, string pUrl, string pAliasNo, string pName)
         {
-            string vUrl = pUrlOrStatus.Contains(".aspx") ? pUrlOrStatus : "Modify.aspx?formStatus=" + pUrlOrStatus + "&PageMod=2&type=";
-            return _browser.Post(vUrl, pPage, "FormView1$txt_cysalinAliasNo", pAliasNo, "FormView1$txt_cysalinMemoName", pName, "FormView1$ddltsbType", "1", "btnSave", "儲存");
+            return _browser.Post(pUrl, pPage, "FormView1$txt_cysalinAliasNo", pAliasNo, "FormView1$txt_cysalinMemoName", pName, "FormView1$ddltsbType", "1", "btnSave", "儲存");
         }
 
         private static string ModifyUrl(string pStatus, cysalinMemo pKeys)
