@@ -4,6 +4,7 @@ using System.Data.Common;
 using System.IO;
 using System.Linq;
 using AutoMapper;
+using Stubs;
 using telraRa.Domain;
 using telraRa.Interface.AutoMapperProfile;
 using telraRa.Repository;
@@ -78,14 +79,9 @@ namespace telraRa.Tests
             string vConnectionString = "Data Source=" + pFile + ";Enlist=false";
             if (!File.Exists(pFile))
             {
-                using (DbConnection vConn = DbProviderFactories.GetFactory(Provider).CreateConnection())
-                using (DbCommand vCmd = vConn.CreateCommand())
-                {
-                    vConn.ConnectionString = vConnectionString;
-                    vConn.Open();
-                    vCmd.CommandText = File.ReadAllText(Path.Combine(Root, "001_telraRaRepository", "cysalinMemo.sql"));
+                using (DbConnection vConn = SqlServerStandIn.Open(vConnectionString, Provider))
+                using (DbCommand vCmd = SqlServerStandIn.Command(vConn, File.ReadAllText(Path.Combine(Root, "001_telraRaRepository", "cysalinMemo.sql"))))
                     vCmd.ExecuteNonQuery();
-                }
             }
             return new cysalinMemoRepository(vConnectionString, Provider);
         }
