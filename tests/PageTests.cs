@@ -124,6 +124,7 @@ namespace telraRa.Tests
             string vLastPage = _browser.Get("Default.aspx?pageIndex=" + (vTotal - 1) / 10);
             Assert.Equal((vTotal - 1) % 10 + 1, Rows(vLastPage).Count);
             Assert.DoesNotContain("去年清單", vLastPage + vPage);
+            Assert.Contains("?selectedIndex=0\"", _browser.Get("Default.aspx?selectedIndex=12"));
         }
 
         [Fact]

@@ -172,7 +172,7 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                 HyperLink hlkSelect = gr.FindControl("hlkSelect") as HyperLink;
                 if (hlkSelect != null)
                 {
-                    Regex regex = new Regex("selectedIndex=.+?");
+                    Regex regex = new Regex("selectedIndex=[^&]*");
                     if (regex.IsMatch(Request.RawUrl)) //一定存在
                         hlkSelect.NavigateUrl = regex.Replace(Request.RawUrl, "selectedIndex=" + e.Row.RowIndex);
                     else //雙重保障
