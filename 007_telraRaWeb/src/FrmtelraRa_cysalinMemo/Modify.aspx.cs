@@ -118,13 +118,14 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                     query = dao_cysalinMemo.getList(DBConver.ToShort(sYear), sType);
 
                 }
-                foreach (var cysalinMemoName in query)
-                {
-                    ListItem li = new ListItem();
-                    li.Text = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
-                    li.Value = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
-                    ddlTemplate.Items.Add(li);
-                }
+                if (!IsPostBack)
+                    foreach (var cysalinMemoName in query)
+                    {
+                        ListItem li = new ListItem();
+                        li.Text = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
+                        li.Value = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
+                        ddlTemplate.Items.Add(li);
+                    }
             }
 
             SetControlsEnable(FormStatus == PageFormStatus.ModifyData || FormStatus == PageFormStatus.NewData);
