@@ -109,16 +109,17 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                 FormView1.FindControl("showMod2").Visible = false;
                 FormView1.FindControl("showMod9").Visible = true;
 
-                DropDownList ddlTemplate = FormView1.FindControl("ddlExample") as DropDownList;
-                string sType = Request.QueryString["type"];
-                string sYear = Session["default_Year"].ToString();
-                List<DBModel.cysalinMemo> query = new List<DBModel.cysalinMemo>();
-                using (cysalinMemoDAO dao_cysalinMemo = new cysalinMemoDAO())
-                {
-                    query = dao_cysalinMemo.getList(DBConver.ToShort(sYear), sType);
-
-                }
                 if (!IsPostBack)
+                {
+                    DropDownList ddlTemplate = FormView1.FindControl("ddlExample") as DropDownList;
+                    string sType = Request.QueryString["type"];
+                    string sYear = Session["default_Year"].ToString();
+                    List<DBModel.cysalinMemo> query = new List<DBModel.cysalinMemo>();
+                    using (cysalinMemoDAO dao_cysalinMemo = new cysalinMemoDAO())
+                    {
+                        query = dao_cysalinMemo.getList(DBConver.ToShort(sYear), sType);
+
+                    }
                     foreach (var cysalinMemoName in query)
                     {
                         ListItem li = new ListItem();
@@ -126,6 +127,7 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                         li.Value = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
                         ddlTemplate.Items.Add(li);
                     }
+                }
             }
 
             SetControlsEnable(FormStatus == PageFormStatus.ModifyData || FormStatus == PageFormStatus.NewData);
