@@ -26,7 +26,7 @@ namespace telraRa.Tests
 
         public App()
         {
-            Process.Start("cp", "-r " + Path.Combine(Database.Root, "007_telraRaWeb", "src") + " " + _webRoot).WaitForExit();
+            Process.Start("cp", "-r " + Path.Combine(Database.Root, "telraRa.Web") + " " + _webRoot).WaitForExit();
             int vPort = FreePort();
             var vStart = new ProcessStartInfo("bash", Path.Combine(Database.Root, "start")) { UseShellExecute = false };
             vStart.EnvironmentVariables["NO_BUILD"] = "1";

@@ -80,7 +80,7 @@ namespace telraRa.Tests
             if (!File.Exists(pFile))
             {
                 using (DbConnection vConn = SqlServerStandIn.Open(vConnectionString, Provider))
-                using (DbCommand vCmd = SqlServerStandIn.Command(vConn, File.ReadAllText(Path.Combine(Root, "001_telraRaRepository", "cysalinMemo.sql"))))
+                using (DbCommand vCmd = SqlServerStandIn.Command(vConn, File.ReadAllText(Path.Combine(Root, "telraRa.Repository", "cysalinMemo.sql"))))
                     vCmd.ExecuteNonQuery();
             }
             return new cysalinMemoRepository(vConnectionString, Provider);
