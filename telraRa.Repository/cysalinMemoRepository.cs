@@ -30,7 +30,7 @@ namespace telraRa.Repository
         /// </summary>
         protected override string SelectSQL()
         {
-			String afield = @"
+			String sql = @"
 SELECT TOP 100 PERCENT *
     FROM cysalinMemo A
     WHERE 1 = 1
@@ -38,8 +38,7 @@ SELECT TOP 100 PERCENT *
     AND (A.cysalinMemoNo = @cysalinMemoNo OR @cysalinMemoNo IS NULL)
     ORDER BY  A.cysalinYear ,A.cysalinAliasNo DESC
 ";
-			String sb= afield;
-						return sb;
+			return sql;
 
         }
 
@@ -49,19 +48,18 @@ SELECT TOP 100 PERCENT *
 			
 			// Has no year or memo filter; any WHERE, extra SELECT or ORDER BY comes only from the
 			// strings handed to SelectExtension.
-			String afield = @"
+			String sql = @"
 SELECT TOP 100 PERCENT *
     FROM cysalinMemo A
     WHERE 1 = 1
     ORDER BY  A.cysalinYear ,A.cysalinAliasNo DESC 
 ";
-			string sb = afield.SelectExtension(pSELECT,pWHERE,pORDER);
-            return sb;
+            return sql.SelectExtension(pSELECT,pWHERE,pORDER);
         }
 
         protected override string InsertSQL()
         {
-			String field = @"
+			String sql = @"
 INSERT INTO cysalinMemo
     ( cysalinYear,
 cysalinMemoNo,
@@ -87,8 +85,7 @@ VALUES
 @cysalinKind
 )
 ";
-			String sb= field;
-            return sb;
+            return sql;
 
         }
 
@@ -96,7 +93,7 @@ VALUES
         {
             // With both keys NULL this deletes every row, so callers must bind at least one key or
             // supply pWHERE.
-            string field = @"
+            string sql = @"
 DELETE A
     FROM cysalinMemo A
     WHERE 1 = 1
@@ -104,15 +101,14 @@ DELETE A
 AND (A.cysalinMemoNo = @cysalinMemoNo OR @cysalinMemoNo IS NULL)
 
 ";
-			string sb = field.DeleteSqlExtension(pWHERE);
-            return sb;
+            return sql.DeleteSqlExtension(pWHERE);
         }
 
         protected override string UpdateSQL(String  pSET, string pWHERE)
         {
             // The same NULL-skips-filter rule applies here, and all columns, including creation
             // details, are overwritten from the bound parameters.
-            String field = @"
+            String sql = @"
 UPDATE A
     SET cysalinYear = @cysalinYear,
 cysalinMemoNo = @cysalinMemoNo,
@@ -131,9 +127,7 @@ cysalinKind=@cysalinKind
 AND (A.cysalinMemoNo = @cysalinMemoNo OR @cysalinMemoNo IS NULL)
 
 ";
-			string sb= field.UpdateSqlExtension(pSET,pWHERE);
-
-            return sb;
+            return sql.UpdateSqlExtension(pSET,pWHERE);
         }
         #endregion
     }
