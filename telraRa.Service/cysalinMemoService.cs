@@ -45,7 +45,6 @@ namespace telraRa.Service
             // from any of them leaves the insert uncommitted.
             using (TransactionScope ts = new TransactionScope())
             {
-                var tran1 = Transaction.Current;
                 int vResultCount = 0;
 
                 try
@@ -58,10 +57,10 @@ namespace telraRa.Service
                         CheckDataBeforeSave(pDataModel);
 
                         //Mapper To REAL_Model
-                        cysalinMemo vDataMode = Mapper.Map<cysalinMemo>(pDataModel);
+                        cysalinMemo vDataModel = Mapper.Map<cysalinMemo>(pDataModel);
 
                         //InsertData
-                        vResultCount += _cysalinMemoRepository.InsertData(vDataMode);
+                        vResultCount += _cysalinMemoRepository.InsertData(vDataModel);
 
                         //CheckDataAfterSave
                         CheckDataAfterSave(pDataModel);
