@@ -7,9 +7,8 @@ namespace telraRa.Biz
         /// </summary>
         public int getSystemNo(int tmpDefault_Year)
         {
-            telraRa.DAT.telraRa01 TmpCls = new telraRa.DAT.telraRa01();
             // The year goes to the data layer unchanged and unchecked.
-            return TmpCls.getSystemNo(tmpDefault_Year);
+            return new telraRa.DAT.telraRa01().getSystemNo(tmpDefault_Year);
         }
     }
 }

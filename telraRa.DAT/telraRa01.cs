@@ -24,10 +24,9 @@ namespace telraRa.DAT
 
                 // The result is parsed from its ToString text, so a non-integer counter value
                 // throws FormatException to the caller.
-                int tmpNo = int.Parse(MsDbFun.GetDbTableYearInc("cysalinMemo", "cysalinYear", tmpDefault_Year, "cysalinMemoNo", 1, false, ref myConn, ref inv_myT).ToString());
-                return tmpNo;
+                return int.Parse(MsDbFun.GetDbTableYearInc("cysalinMemo", "cysalinYear", tmpDefault_Year, "cysalinMemoNo", 1, false, ref myConn, ref inv_myT).ToString());
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
