@@ -84,10 +84,7 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
             }; 
             
 
-            string sMenoID = Request.QueryString["MenuID"];
-            short userSysNo = DBConver.ToShort(Session["default_UserSysNo"]);
-
-            hdfMenuID.Value = sMenoID;
+            hdfMenuID.Value = Request.QueryString["MenuID"];
 
             if (!IsPostBack)
             {
@@ -157,8 +154,6 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
 
         protected void GridView1_RowDataBound(object sender, GridViewRowEventArgs e)
         {
-            GridView gvResult = (GridView)sender;//抓GridView元件
-
             if (e.Row.RowType == DataControlRowType.DataRow && _cysalinMemo != null && _cysalinMemo.Count() > 0)
             {
                 GridViewRow gr = e.Row;
@@ -186,7 +181,7 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
 
                 //3.3設定顯示的資料
                 string sToolTip = drv.cysalinYear + "_" + drv.cysalinMemoNo;
-                gr.SetControlToolTip(sToolTip.ToString());//將資料鍵值塞到tooltip
+                gr.SetControlToolTip(sToolTip);//將資料鍵值塞到tooltip
                 gr.SetControlValue("lbl_CreateDTime", drv.cysalinCreateDTime.ToString(), EnumExt.ControlValueType.Text);
                 gr.SetControlValue("lbl_ModifyDTime", drv.cysalinModifyDTime.ToString(), EnumExt.ControlValueType.Text);
             }
@@ -197,7 +192,6 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
         #region 查詢區塊(第一次進來的Search為空值，如果要帶入資料，在Session中去抓取資料放到Search裡面，即為下一次開啟網頁，會是你上一次離開網頁搜尋完的結果)
         protected void btnSearch_Click(object sender, EventArgs e)
         {
-            string ActionName = (sender as Button).Text;//傳按鈕
             try
             {
                 SearchValue = GetSearchData();
