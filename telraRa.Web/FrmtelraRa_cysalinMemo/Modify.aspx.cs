@@ -64,13 +64,8 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            string sMenuID = Request.QueryString["MenuID"];
-                short iUserSysNo = DBConver.ToShort(Session["default_UserSysNo"]);
-
                 if (!IsPostBack)
                 {
-                    string sType = Request.QueryString["type"];
-
                     PageMod = Request.QueryString["PageMod"];
 
                 }
@@ -114,17 +109,17 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                     DropDownList ddlTemplate = FormView1.FindControl("ddlExample") as DropDownList;
                     string sType = Request.QueryString["type"];
                     string sYear = Session["default_Year"].ToString();
-                    List<DBModel.cysalinMemo> query = new List<DBModel.cysalinMemo>();
+                    List<DBModel.cysalinMemo> query;
                     using (cysalinMemoDAO dao_cysalinMemo = new cysalinMemoDAO())
                     {
                         query = dao_cysalinMemo.getList(DBConver.ToShort(sYear), sType);
 
                     }
-                    foreach (var cysalinMemoName in query)
+                    foreach (var cysalinMemo in query)
                     {
                         ListItem li = new ListItem();
-                        li.Text = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
-                        li.Value = cysalinMemoName.cysalinMemoName.Substring(1, cysalinMemoName.cysalinMemoName.Length - 1);
+                        li.Text = cysalinMemo.cysalinMemoName.Substring(1, cysalinMemo.cysalinMemoName.Length - 1);
+                        li.Value = cysalinMemo.cysalinMemoName.Substring(1, cysalinMemo.cysalinMemoName.Length - 1);
                         ddlTemplate.Items.Add(li);
                     }
                 }
@@ -242,21 +237,18 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
 
                 if (FormStatus == PageFormStatus.NewData)
                 {
-                    string iMemoNo = string.Empty;
                     string sYear = Session["default_Year"].ToString();
 
-
-
-                    iMemoNo = new telraRaBase01().getSystemNo(int.Parse(sYear)).ToString();
+                    string sMemoNo = new telraRaBase01().getSystemNo(int.Parse(sYear)).ToString();
                     FormView1.SetControlValue("lab_cysalinYear", sYear);
-                    FormView1.SetControlValue("lab_cysalinMemoNo", iMemoNo);
-                    FormView1.SetControlValue("txt_cysalinAliasNo", iMemoNo.PadLeft(3, '0'));
+                    FormView1.SetControlValue("lab_cysalinMemoNo", sMemoNo);
+                    FormView1.SetControlValue("txt_cysalinAliasNo", sMemoNo.PadLeft(3, '0'));
                 }
                 else if (FormStatus == PageFormStatus.ModifyData)
                 {
                     FormView1.SetControlValue("lab_cysalinYear", _cysalinMemo.cysalinYear.ToString());
                     FormView1.SetControlValue("lab_cysalinMemoNo", _cysalinMemo.cysalinMemoNo.ToString());
-                    FormView1.SetControlValue("txt_cysalinAliasNo", _cysalinMemo.cysalinAliasNo.Replace("註", "").ToString());
+                    FormView1.SetControlValue("txt_cysalinAliasNo", _cysalinMemo.cysalinAliasNo.Replace("註", ""));
                     FormView1.SetControlValue("txt_cysalinMemoName", _cysalinMemo.cysalinMemoName.ToString());
                     FormView1.SetControlValue("ddltsbType", _cysalinMemo.cysalinType.ToString());
                 }
@@ -300,13 +292,13 @@ namespace telraRa.Web.FrmtelraRa_cysalinMemo
                             return;
                         }
                         //for fix 綠色交通震碎機 備註內容冒號
-                        string sLastChar = cysalinMemoDTO.cysalinMemoName.Trim();
-                        if (string.IsNullOrWhiteSpace(sLastChar))
+                        string sMemoName = cysalinMemoDTO.cysalinMemoName.Trim();
+                        if (string.IsNullOrWhiteSpace(sMemoName))
                         {
                             JavaScriptExt.Alert("請填寫備註內容。");
                             return;
                         }
-                        if (sLastChar.Substring(sLastChar.Length - 1, 1) == "：")
+                        if (sMemoName.Substring(sMemoName.Length - 1, 1) == "：")
                         {
                             JavaScriptExt.Alert("請填寫備註內容。");
                             return;
