@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using telraRa.Domain;
 using telraRa.Repository;
+using telraRa.Web.ViewModels.FrmtelraRa_cysalinMemo;
 using Xunit;
 
 namespace telraRa.Tests
@@ -103,6 +104,7 @@ namespace telraRa.Tests
     {
         private const int Year = 2026; // Web.config's default_Year
         private const string NewUrl = "Modify.aspx?formStatus=NewData&PageMod=2&type=";
+        private static readonly int PageSize = new DefaultPageSettingViewModel().PageSize;
         private readonly App _app;
         private readonly Browser _browser;
 
@@ -115,14 +117,14 @@ namespace telraRa.Tests
         [Fact]
         public void ListShowsTheYearTenAPage()
         {
-            for (int i = 0; i < 11; i++) Seed(Year, "清單" + i);
+            for (int i = 0; i <= PageSize; i++) Seed(Year, "清單" + i);
             Seed(Year - 1, "去年清單");
             int vTotal = Memos(Year).Count;
             string vPage = _browser.Get("Default.aspx");
             Assert.Contains("ItemsCount=\"" + vTotal + "\"", vPage);
-            Assert.Equal(10, Rows(vPage).Count);
-            string vLastPage = _browser.Get("Default.aspx?pageIndex=" + (vTotal - 1) / 10);
-            Assert.Equal((vTotal - 1) % 10 + 1, Rows(vLastPage).Count);
+            Assert.Equal(PageSize, Rows(vPage).Count);
+            string vLastPage = _browser.Get("Default.aspx?pageIndex=" + (vTotal - 1) / PageSize);
+            Assert.Equal((vTotal - 1) % PageSize + 1, Rows(vLastPage).Count);
             Assert.DoesNotContain("去年清單", vLastPage + vPage);
             Assert.Contains("?selectedIndex=0\"", _browser.Get("Default.aspx?selectedIndex=12"));
         }
